@@ -1,0 +1,18 @@
+namespace SpellCaster3.Forms.Controls {
+	using System.Windows.Forms;
+
+	public class RefreshableListBox : ListBox {
+
+		/// <summary>
+		/// Exposes the protected ListBox refresh so callers can redraw an item's text after
+		/// changing it.
+		/// </summary>
+		public void RefreshOne(int index) {
+			RefreshItem(index);
+		}
+
+		public void RefreshAll() {
+			RefreshItems();
+		}
+	}
+}
