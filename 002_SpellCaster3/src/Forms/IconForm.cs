@@ -163,6 +163,8 @@ namespace SpellCaster3.Forms {
         // Screen Update Events
         private void IconForm_EnabledChanged(Object sender, EventArgs e) {
             this._UltimaIcon.Enabled = this.Enabled;
+            // The re-render disposes the image shown, so the new one takes its place.
+            this.BackgroundImage = this._UltimaIcon.Image;
         }
 
         // Static Methods
@@ -300,10 +302,11 @@ namespace SpellCaster3.Forms {
             this.SuspendLayout();
             this.AutoScaleMode = AutoScaleMode.None;
             this.BackgroundImageLayout = ImageLayout.Stretch;
-            this.ClientSize = new System.Drawing.Size(44, 44);
             this.ControlBox = false;
             this.Cursor = System.Windows.Forms.Cursors.Hand;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            // After the border is gone: Mono widens a bordered window to its minimum size.
+            this.ClientSize = new System.Drawing.Size(44, 44);
             this.KeyPreview = true;
             this.MaximizeBox = false;
             this.MaximumSize = new System.Drawing.Size(44, 44);

@@ -9,6 +9,8 @@ namespace SpellCaster3.Forms.Controls {
 		/// </summary>
 		public void RefreshOne(int index) {
 			RefreshItem(index);
+			// Mono's RefreshItem does not repaint the item.
+			Invalidate(GetItemRectangle(index));
 		}
 
 		public void RefreshAll() {
