@@ -12,7 +12,6 @@ namespace SpellCaster3.Forms {
             this.InitializeComponent();
             this.hueNumericUpDown.Maximum = Hues.List.Length;
             this.hueNumericUpDown.Value = Math.Max(1, Math.Min(hueIndex, Hues.List.Length));
-            this.hueControl.HueIndex = this.Value;
         }
 
         public Int32 Value {
