@@ -34,6 +34,17 @@ namespace SpellCaster3.Tests
             first.Name = "Fulmine";
             Assert.Equal(new[] { "changing ItemDeleted 0", "changed ItemDeleted 0" }, events);
             Assert.False(list.Remove(first));
+
+            // A permission flag keeps the items; RemoveAt and Clear stop the forwarding too.
+            list.Add(first);
+            list.AllowEdit = true;
+            Assert.Equal(new[] { second, first }, list);
+            list.RemoveAt(0);
+            list.Clear();
+            events.Clear();
+            first.Name = "Cura";
+            second.Name = "Fulmine";
+            Assert.Empty(events);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Windows.Forms;
@@ -106,6 +107,12 @@ namespace SpellCaster3.Tests
             Assert.Equal(6, Macros[0].HueIndex);
             Assert.Equal(new Point(150, 300), _Form.Icons[Macros[0]].Location);
             Assert.Throws<FormatException>(() => _Form.ImportProfile(Path.Combine(_Folder, "vecchio.txt")));
+            // A file holding another type is refused before that type is built.
+            using (var stream = File.Create(path + ".sav"))
+            {
+                new BinaryFormatter().Serialize(stream, new Profile());
+            }
+            Assert.Throws<SerializationException>(() => _Form.ImportProfile(path + ".sav"));
         }
 
         [Fact]

@@ -142,6 +142,11 @@ namespace Expand.ComponentModel
 			// Sender is null and index -1 because a reset concerns no single item. It is raised
 			// before base clears, so listeners still see the old contents.
 			OnListChanging(null, new ListChangingEventArgs(ListChangedType.Reset, -1));
+			foreach (T item in InnerList)
+			{
+				item.PropertyChanging -= ItemPropertyChangingHandler;
+				item.PropertyChanged -= ItemPropertyChangedHandler;
+			}
 			base.OnClear();
 		}
 
@@ -197,10 +202,16 @@ namespace Expand.ComponentModel
 			base.OnRemove(index, value);
 		}
 		
+		/// <summary>
+		/// Every removal, Remove, RemoveAt or the non-generic Remove, ends here, so the item's
+		/// handlers are detached here.
+		/// </summary>
 		protected override void OnRemoveComplete(int index, object value)
 		{
 			base.OnRemoveComplete(index, value);
 			OnListChanged(value, new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
+			((T)value).PropertyChanging -= ItemPropertyChangingHandler;
+			((T)value).PropertyChanged -= ItemPropertyChangedHandler;
 		}
         #endregion CollectionBase
 
@@ -210,12 +221,14 @@ namespace Expand.ComponentModel
 
         protected void OnListChanged(object sender, ListChangedEventArgs e)
         {
+            var l = this.l;
             if (l != null)
                 l(sender, e);
         }
 
         protected void OnListChanging(object sender, ListChangingEventArgs e)
         {
+            var m = this.m;
             if (m != null)
                 m(sender, e);
         }
@@ -266,13 +279,13 @@ namespace Expand.ComponentModel
             }
             set
             {
-                // Assigning the current value does nothing. A real change first clears the list,
-                // raising the Reset pair. The shown Add, Insert and Remove never consult this
-                // flag.
+                // Assigning the current value does nothing. A real change raises the Reset pair,
+                // and the items stay. The shown Add, Insert and Remove never consult this flag.
                 if (value != this.AllowEdit)
                 {
-                    Clear();
+                    OnListChanging(null, new ListChangingEventArgs(ListChangedType.Reset, -1));
                     _AllowEdit = value;
+                    OnListChanged(null, new ListChangedEventArgs(ListChangedType.Reset, -1));
                 }
             }
         }
@@ -289,8 +302,9 @@ namespace Expand.ComponentModel
             {
                 if (value != _AllowNew)
                 {
-                    Clear();
+                    OnListChanging(null, new ListChangingEventArgs(ListChangedType.Reset, -1));
                     _AllowNew = value;
+                    OnListChanged(null, new ListChangedEventArgs(ListChangedType.Reset, -1));
                 }
             }
         }
@@ -307,8 +321,9 @@ namespace Expand.ComponentModel
             {
                 if (value != _AllowRemove)
                 {
-                    Clear();
+                    OnListChanging(null, new ListChangingEventArgs(ListChangedType.Reset, -1));
                     _AllowRemove = value;
+                    OnListChanged(null, new ListChangedEventArgs(ListChangedType.Reset, -1));
                 }
             }
         }
@@ -449,8 +464,8 @@ namespace Expand.ComponentModel
 
         /// <summary>
         /// Returns false when the item is absent or removal throws, including a throw from a
-        /// ListChanging handler. Handlers are detached only after a successful removal. With
-        /// duplicates, only the first occurrence is removed.
+        /// ListChanging handler. Handlers are detached only after a successful removal, by
+        /// OnRemoveComplete. With duplicates, only the first occurrence is removed.
         /// </summary>
         public bool Remove(T item)
         {
@@ -465,8 +480,6 @@ namespace Expand.ComponentModel
             #pragma warning disable RECS0022
             catch (Exception) { return false; }
             #pragma warning restore
-            item.PropertyChanging -= ItemPropertyChangingHandler;
-            item.PropertyChanged -= ItemPropertyChangedHandler;
             return true;
         }
 

@@ -187,8 +187,9 @@ namespace SpellCaster3.Core.Drawing {
 
 		private void PrintKeyName(Drawing::Graphics g) {
 			if (!String.IsNullOrWhiteSpace(this.KeyName)) {
-				Drawing::Font fnt = new Drawing::Font(Windows::Control.DefaultFont, Drawing::FontStyle.Bold);
-				g.DrawString(this.KeyName, fnt, Drawing::Brushes.Black, this.KeyNameRectangle);
+				using (Drawing::Font fnt = new Drawing::Font(Windows::Control.DefaultFont, Drawing::FontStyle.Bold)) {
+					g.DrawString(this.KeyName, fnt, Drawing::Brushes.Black, this.KeyNameRectangle);
+				}
 			}
 		}
 

@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
@@ -28,8 +31,8 @@ namespace SpellCaster3.Core.Importer
 
             try
             {
-                stream = new FileStream(path, FileMode.Open);
-                IFormatter formatter = new BinaryFormatter();
+                stream = new FileStream(path, FileMode.Open, FileAccess.Read);
+                IFormatter formatter = new BinaryFormatter { Binder = new SetEntryBinder() };
 
                 set = (SetEntry)formatter.Deserialize(stream);
 
@@ -75,6 +78,26 @@ namespace SpellCaster3.Core.Importer
             else
             {
                 return new Tuple<Profile, string>(profile, string.Empty);
+            }
+        }
+
+        /// <summary>
+        /// A set file comes from someone else: only the types that a set holds are read, and any
+        /// other type stops the import.
+        /// </summary>
+        private class SetEntryBinder : SerializationBinder
+        {
+            private static readonly Type[] SetTypes = { typeof(SetEntry), typeof(SpeechEntry), typeof(ArrayList), typeof(Point) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (var type in SetTypes)
+                {
+                    if (type.FullName == typeName && type.Assembly.GetName().Name == new AssemblyName(assemblyName).Name)
+                        return type;
+                }
+
+                throw new SerializationException("Il file che si sta tentando di importare non è valido");
             }
         }
 

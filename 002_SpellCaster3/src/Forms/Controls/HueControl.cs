@@ -96,7 +96,7 @@ namespace SpellCaster3.Forms.Controls {
             this.OnClick(e);
         }
         private void HueControl_EnabledChanged(Object sender, EventArgs e) {
-            this.Highlighted = this.Enabled;
+            this.Highlighted = false;
             this.BackColor = this.Enabled ? Color.White : Color.FromKnownColor(KnownColor.Control);
             this.Render();
         }
