@@ -33,32 +33,32 @@ namespace Expand.ComponentModel
                 // Lock-free subscribe: build the combined delegate from a snapshot, then swap it
                 // in only if the field still holds that snapshot. Otherwise retry with the value
                 // another thread stored.
-                var l = this.l; ListChangedEventHandler c;
+                var seen = _ListChanged; ListChangedEventHandler expected;
                 do
                 {
-                    c = l;
-                    var n = (ListChangedEventHandler)Delegate.Combine(c, value);
-                    l = Interlocked.CompareExchange(ref this.l, n, c);
-                } while (l != c);
+                    expected = seen;
+                    var updated = (ListChangedEventHandler)Delegate.Combine(expected, value);
+                    seen = Interlocked.CompareExchange(ref _ListChanged, updated, expected);
+                } while (seen != expected);
             }
             remove
             {
                 // Same retry loop as add. Removing a handler that was never added leaves the
                 // delegate unchanged, and the loop ends after one pass.
-                var l = this.l; ListChangedEventHandler c;
+                var seen = _ListChanged; ListChangedEventHandler expected;
                 do
                 {
-                    c = l;
-                    var n = (ListChangedEventHandler)Delegate.Remove(c, value);
-                    l = Interlocked.CompareExchange(ref this.l, n, c);
-                } while (l != c);
+                    expected = seen;
+                    var updated = (ListChangedEventHandler)Delegate.Remove(expected, value);
+                    seen = Interlocked.CompareExchange(ref _ListChanged, updated, expected);
+                } while (seen != expected);
             }
         }
 
         /// <summary>
         /// Backing field for ListChanged; null while nobody is subscribed.
         /// </summary>
-        private ListChangedEventHandler l;
+        private ListChangedEventHandler _ListChanged;
 
 
 
@@ -66,27 +66,27 @@ namespace Expand.ComponentModel
         {
             add
             {
-                // Same compare-and-swap loop as ListChanged, on field m.
-                var m = this.m; ListChangingEventHandler c;
+                // Same compare-and-swap loop as ListChanged, on its own field.
+                var seen = _ListChanging; ListChangingEventHandler expected;
                 do
                 {
-                    c = m;
-                    var n = (ListChangingEventHandler)Delegate.Combine(c, value);
-                    m = Interlocked.CompareExchange(ref this.m, n, c);
-                } while (m != c);
+                    expected = seen;
+                    var updated = (ListChangingEventHandler)Delegate.Combine(expected, value);
+                    seen = Interlocked.CompareExchange(ref _ListChanging, updated, expected);
+                } while (seen != expected);
             }
             remove
             {
-                var m = this.m; ListChangingEventHandler c;
+                var seen = _ListChanging; ListChangingEventHandler expected;
                 do
                 {
-                    c = m;
-                    var cm = (ListChangingEventHandler)Delegate.Remove(c, value);
-                    m = Interlocked.CompareExchange(ref this.m, cm, c);
-                } while (m != c);
+                    expected = seen;
+                    var updated = (ListChangingEventHandler)Delegate.Remove(expected, value);
+                    seen = Interlocked.CompareExchange(ref _ListChanging, updated, expected);
+                } while (seen != expected);
             }
         }
-        private ListChangingEventHandler m;
+        private ListChangingEventHandler _ListChanging;
 
         #endregion ListChanged
 
@@ -221,16 +221,16 @@ namespace Expand.ComponentModel
 
         protected void OnListChanged(object sender, ListChangedEventArgs e)
         {
-            var l = this.l;
-            if (l != null)
-                l(sender, e);
+            var listChanged = _ListChanged;
+            if (listChanged != null)
+                listChanged(sender, e);
         }
 
         protected void OnListChanging(object sender, ListChangingEventArgs e)
         {
-            var m = this.m;
-            if (m != null)
-                m(sender, e);
+            var listChanging = _ListChanging;
+            if (listChanging != null)
+                listChanging(sender, e);
         }
         #endregion So many OnXXXX methods
 
