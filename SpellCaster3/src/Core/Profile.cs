@@ -74,10 +74,8 @@ namespace SpellCaster3.Core {
 			// The Version attribute must be read while the reader is still on the start tag,
 			// because ReadStartElement moves past the attributes. A missing attribute makes
 			// Version.Parse throw.
-			Version foundVersion = Version.Parse(reader.GetAttribute("Version"));
-
 			// This is static, so it holds the version of the last profile read by any instance.
-			FoundVersion = foundVersion;
+			FoundVersion = Version.Parse(reader.GetAttribute("Version"));
 
 			// Detect an empty file and exit the deserializing method.
 			if (reader.IsEmptyElement) {
@@ -110,7 +108,7 @@ namespace SpellCaster3.Core {
 		public void WriteXml(XmlWriter writer) {
 			// Always writes the current Version, not FoundVersion, so saving an older file stamps
 			// it with the current version.
-			writer.WriteAttributeString("Version", ((Version)Version).ToString());
+			writer.WriteAttributeString("Version", Version.ToString());
 
 			foreach (ButtonMacro buttonMacro in this.ButtonsMacro) {
 				writer.WriteStartElement(buttonMacro.GetType().Name);
@@ -127,9 +125,7 @@ namespace SpellCaster3.Core {
 
 		public Profile(SerializationInfo info, StreamingContext context)
 			: this() {
-			Version foundVersion = info.GetValue("Version", typeof(Version)) as Version;
-
-			FoundVersion = foundVersion;
+			FoundVersion = info.GetValue("Version", typeof(Version)) as Version;
 
 			// The count is written before the items, and each ButtonMacro reads its own values
 			// from the same info. Read and write order must match GetObjectData.
