@@ -39,7 +39,7 @@ namespace SpellCaster3.Core.Drawing {
 				// The valid range is 1 to Hues.List.Length. A value outside it disables the icon,
 				// but a value inside it never re-enables a disabled one. With 3000 hues, 0 or 3001
 				// disables.
-				this.Enabled = this.Enabled ? ((value >= 1) && !(value > Ultima.Hues.List.Length) ? true : false) : this.Enabled;
+				this.Enabled = this.Enabled && value >= 1 && value <= Ultima.Hues.List.Length;
 
 				if (value != _HueIndex) {
 					this._HueIndex = value;
