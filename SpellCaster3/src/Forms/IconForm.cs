@@ -66,7 +66,7 @@ namespace SpellCaster3.Forms {
                 this.Location = new Point(Cursor.Position.X - this._MouseClickLocationDelta.X, Cursor.Position.Y - this._MouseClickLocationDelta.Y);
             }
 
-            _Descriptor.Location = new Point(Cursor.Position.X + ToolTipForm.PositionOffset, Cursor.Position.Y + ToolTipForm.PositionOffset);
+            _Descriptor.Location = new Point(Cursor.Position.X + DescriptorOffset, Cursor.Position.Y + DescriptorOffset);
 
             if(!String.IsNullOrWhiteSpace(this.Description) && !this._Moving) {
                 _Descriptor.StartShow(this.Description, this, false);
@@ -184,7 +184,7 @@ namespace SpellCaster3.Forms {
             this.Description = macro.Description;
 
             this._UltimaIcon.Refresh();
-            this.BackgroundImage = (Bitmap)this._UltimaIcon;
+            this.BackgroundImage = this._UltimaIcon.Image;
         }
 
         // Mouse Enter - Focus

@@ -8,7 +8,6 @@ namespace SpellCaster3.Forms {
     /// window once Program.Closing is set and hands the rest to the owner's UI thread.
     /// </summary>
     public class ToolTipForm : Form {
-        public const Int32 PositionOffset = 16;
         private const Int32 ShowDelay = 500;
         private const Int32 HideDelay = 200;
 
