@@ -23,13 +23,13 @@ namespace SpellCaster3.Commands {
 		/// <param name="form">Form where the button is in</param>
 		/// <param name="receiver">The ButtonMacro.</param>
 		/// <param name="newLocation">New Location.</param>
-		/// <param name="lastlocation">Last Location.</param>
-		public ChangeLocationButtonMacroCommand(HomeForm form, ButtonMacro receiver, Drawing.Point lastlocation, Drawing.Point newLocation) {
+		/// <param name="lastLocation">Last Location.</param>
+		public ChangeLocationButtonMacroCommand(HomeForm form, ButtonMacro receiver, Drawing.Point lastLocation, Drawing.Point newLocation) {
 			// Both points are kept so Execute and UnExecute can be repeated in any order, as undo
 			// and redo require.
 			_Receiver = receiver;
 
-			_LastLocation = lastlocation;
+			_LastLocation = lastLocation;
 			_NewLocation = newLocation;
 
 			_Form = form;
